@@ -143,7 +143,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       }
       catch (Exception e)
       {
-        ExceptionHelp.GenerateException(this, "WriteKeyDataToXMLFile", e);
+        ExceptionHelp.GenerateException(this, "GetKeyDataFromXMLFile", e);
       }
     }
     #region  xml
@@ -508,8 +508,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             }
           }
 
-          // The action runs unless the mode is Manual and allowInAuto is No.
-          if (opMode != Controller.OperatingModeType.Manual || this.KeyAllowInAuto != AllowInAutoEnum.No)
+          // The action runs unless the mode is Auto and allowInAuto is No.
+          if (opMode != Controller.OperatingModeType.Auto || this.KeyAllowInAuto != AllowInAutoEnum.No)
           {
             if (this.KeyType != ProgKeyTypeEnum.None)
             {
