@@ -130,15 +130,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
           // The settings section is "Programmable Key_n", while the enum name is "Key_n". n runs
           // from 1 to 4, so array index 0 holds Key_1.
-          string keynameID = String.Format("Programmable Key_{0}", (i + 1));
-          string keynameId = String.Format("Key_{0}", (i + 1));
-          this.keyID[i].KeyName = this.keyID[i].StringToProgKeyNameEnum(keynameId);
+          string section = String.Format("Programmable Key_{0}", (i + 1));
+          string keyName = String.Format("Key_{0}", (i + 1));
+          this.keyID[i].KeyName = this.keyID[i].StringToProgKeyNameEnum(keyName);
           // Each converter returns its default for an unknown or missing value. Type falls back to
           // None, pressed to Toggle and allowInAuto to Yes.
-          this.keyID[i].KeyType = this.keyID[i].StringToProgKeyTypeEnum(this.tpsFPSystemSettings.GetProperty(keynameID, "type"));
-          this.keyID[i].KeyAllowInAuto = this.keyID[i].StringToAllowInAutoEnum(this.tpsFPSystemSettings.GetProperty(keynameID, "allowInAuto"));
-          this.keyID[i].KeyPressed = this.keyID[i].StringToProgKeyPressedEnum(this.tpsFPSystemSettings.GetProperty(keynameID, "pressed"));
-          this.keyID[i].KeyTarget = this.tpsFPSystemSettings.GetProperty(keynameID, "target");
+          this.keyID[i].KeyType = this.keyID[i].StringToProgKeyTypeEnum(this.tpsFPSystemSettings.GetProperty(section, "type"));
+          this.keyID[i].KeyAllowInAuto = this.keyID[i].StringToAllowInAutoEnum(this.tpsFPSystemSettings.GetProperty(section, "allowInAuto"));
+          this.keyID[i].KeyPressed = this.keyID[i].StringToProgKeyPressedEnum(this.tpsFPSystemSettings.GetProperty(section, "pressed"));
+          this.keyID[i].KeyTarget = this.tpsFPSystemSettings.GetProperty(section, "target");
         }
       }
       catch (Exception e)
@@ -159,9 +159,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
           // KeyName is Key_1 to Key_4 after loading, so this produces the same section names that
           // GetKeyDataFromXMLFile reads, for example "Programmable Key_1".
-          string keyname = String.Format("Programmable {0}", this.keyID[i].KeyName);
-          this.tpsFPSystemSettings.SetProperty(keyname, "type", this.keyID[i].KeyType.ToString());
-          this.tpsFPSystemSettings.SetProperty(keyname, "allowInAuto", this.keyID[i].KeyAllowInAuto.ToString());
+          string section = String.Format("Programmable {0}", this.keyID[i].KeyName);
+          this.tpsFPSystemSettings.SetProperty(section, "type", this.keyID[i].KeyType.ToString());
+          this.tpsFPSystemSettings.SetProperty(section, "allowInAuto", this.keyID[i].KeyAllowInAuto.ToString());
           if (this.keyID[i].KeyType == ProgKeyTypeEnum.System)
           {
             // System keys keep their action in the low KeyPressed values, so the stored name is
@@ -169,27 +169,27 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             // MovePPToServiceRoutine (6). StringToProgKeyPressedEnum maps those names back to
             // Toggle and SetTo1 on load, so the offset and that mapping must change together.
             KeyPressedEnum prkpressed = (KeyPressedEnum)((int)this.keyID[i].KeyPressed + 5);
-            this.tpsFPSystemSettings.SetProperty(keyname, "pressed", prkpressed.ToString());
+            this.tpsFPSystemSettings.SetProperty(section, "pressed", prkpressed.ToString());
           }
           else if ((this.keyID[i].KeyType == ProgKeyTypeEnum.None) || (this.keyID[i].KeyType == ProgKeyTypeEnum.Input))
           {
             // None and Input keys have no pressed action, so an empty value is stored.
-            this.tpsFPSystemSettings.SetProperty(keyname, "pressed", string.Empty);
+            this.tpsFPSystemSettings.SetProperty(section, "pressed", string.Empty);
           }
           else
           {
-            this.tpsFPSystemSettings.SetProperty(keyname, "pressed", this.keyID[i].KeyPressed.ToString());
+            this.tpsFPSystemSettings.SetProperty(section, "pressed", this.keyID[i].KeyPressed.ToString());
           }
 
           // (KeyPressed + 5) equals 5 only when KeyPressed is Toggle, which for a System key is
           // the MovePPToMain action. That action has no target, so the target is stored empty.
           if (((int)(this.keyID[i].KeyPressed + 5) == 5) && (this.keyID[i].KeyType == ProgKeyTypeEnum.System))
           {
-            this.tpsFPSystemSettings.SetProperty(keyname, "target", string.Empty);
+            this.tpsFPSystemSettings.SetProperty(section, "target", string.Empty);
           }
           else
           {
-            this.tpsFPSystemSettings.SetProperty(keyname, "target", this.keyID[i].KeyTarget);
+            this.tpsFPSystemSettings.SetProperty(section, "target", this.keyID[i].KeyTarget);
           }
         }
 
