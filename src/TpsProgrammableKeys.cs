@@ -462,15 +462,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       /// <summary>
       /// Converts the string to allow in auto enum.
       /// </summary>
-      /// <param name="kpressed">The kpressed.</param>
+      /// <param name="kallowInAuto">String for the AllowInAuto.</param>
       /// <returns>AllowInAutoEnum.</returns>
-      public AllowInAutoEnum StringToAllowInAutoEnum(string kpressed)
+      public AllowInAutoEnum StringToAllowInAutoEnum(string kallowInAuto)
       {
         // The fallback for an unrecognised value is Yes, although a new KeyAction starts with No.
         AllowInAutoEnum prkAllowInAuto = AllowInAutoEnum.Yes;
         try
         {
-          switch (kpressed)
+          switch (kallowInAuto)
           {
             case "Yes":
               prkAllowInAuto = AllowInAutoEnum.Yes;
