@@ -168,7 +168,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             // shifted up by five. Toggle (0) is written as MovePPToMain (5) and SetTo1 (1) as
             // MovePPToServiceRoutine (6). StringToProgKeyPressedEnum maps those names back to
             // Toggle and SetTo1 on load, so the offset and that mapping must change together.
-            KeyPressedEnum prkpressed = (KeyPressedEnum)((int)this.keyID[i].KeyPressed + 5);
+            KeyPressedEnum prkpressed = this.keyID[i].KeyPressed + (int)KeyPressedEnum.MovePPToMain;
             this.tpsFPSystemSettings.SetProperty(section, "pressed", prkpressed.ToString());
           }
           else if ((this.keyID[i].KeyType == ProgKeyTypeEnum.None) || (this.keyID[i].KeyType == ProgKeyTypeEnum.Input))
@@ -181,9 +181,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             this.tpsFPSystemSettings.SetProperty(section, "pressed", this.keyID[i].KeyPressed.ToString());
           }
 
-          // (KeyPressed + 5) equals 5 only when KeyPressed is Toggle, which for a System key is
-          // the MovePPToMain action. That action has no target, so the target is stored empty.
-          if (((int)(this.keyID[i].KeyPressed + 5) == 5) && (this.keyID[i].KeyType == ProgKeyTypeEnum.System))
+          // KeyPressed Toggle is, for a System key, the MovePPToMain action. That action has no
+          // target, so the target is stored empty.
+          if ((this.keyID[i].KeyPressed == KeyPressedEnum.Toggle) && (this.keyID[i].KeyType == ProgKeyTypeEnum.System))
           {
             this.tpsFPSystemSettings.SetProperty(section, "target", string.Empty);
           }
